@@ -168,6 +168,7 @@ namespace Intuit.SYBEVAN.DataHelper.QBServerUtilityMgr
                 {
                     Console.WriteLine("Starting Scan..");
                     CFFinder CFScan = new CFFinder(scannerPath, CFFinder.qbFileTypes, recurseSubs);
+                    CFScan.FolderChange += new ScannerFolderChangeDelayedHandler(ScannerFolderChanged);
 
                     bool res = CFScan.StartScanning();
                     if (!res)

@@ -262,7 +262,7 @@ namespace Intuit.SYBEVAN.DataHelper.QBServerUtilityMgr
 
 		bool IMessageFilter.PreFilterMessage(ref System.Windows.Forms.Message m)
 		{
-			if (m.Msg == WM_SPECIAL_CLOSE)
+			if (m.Msg == WM_SPECIAL_CLOSE && m.HWnd == System.IntPtr.Zero)
 			{
 				Application.Exit();
 				return true;
