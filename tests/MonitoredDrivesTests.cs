@@ -31,10 +31,11 @@ namespace QBServerUtilityMgr.Tests
             Assert.Equal("Stopped", File.ReadAllText(monitor));
 
             Registry.SetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Intuit\QuickBooks\QBCFMonitorService", "HostingOn", 1);
+            File.WriteAllText(monitor, "Stopped");
             using (MainForm form = new MainForm(false, true))
             {
                 Assert.True(TestEnvironment.Field<CheckedListBox>(form, "checkedListBox").GetItemChecked(0));
-                File.WriteAllText(monitor, "Stopped");
+                Assert.Equal("Stopped", File.ReadAllText(monitor));
                 ChangeCheck(form, false);
             }
             Assert.Empty(MonitorSettings.GetMonitoredDrives());

@@ -203,6 +203,9 @@ namespace Intuit.SYBEVAN.DataHelper.QBServerUtilityMgr
 			ArrayList monDrivesArrayList = new ArrayList();
 			monDrivesArrayList.AddRange(monDrives);
 
+			// Restoring the saved ticks changes no setting: don't restart the monitor service for them
+			checkedListBox.ItemCheck -= new System.Windows.Forms.ItemCheckEventHandler(this.checkedListBox_ItemCheck);
+
 			// Insert a checkbox for every drive
 			foreach(string currDrive in drives)
 			{
@@ -219,6 +222,7 @@ namespace Intuit.SYBEVAN.DataHelper.QBServerUtilityMgr
 					}
 				}
 			}
+			checkedListBox.ItemCheck += new System.Windows.Forms.ItemCheckEventHandler(this.checkedListBox_ItemCheck);
 		}
 
 		/// <summary>
@@ -1311,7 +1315,9 @@ namespace Intuit.SYBEVAN.DataHelper.QBServerUtilityMgr
 
 		private void OnTimerEvent(Object state)
 		{
-			updateStatus(SvcMgr.smReturnCodes.Success);
+			// The timer fires on a thread-pool thread: update the controls on the window's thread
+			if (this.IsHandleCreated)
+				this.BeginInvoke(new Action<SvcMgr.smReturnCodes>(updateStatus), SvcMgr.smReturnCodes.Success);
 		}
 
 		private void tabControl1_SelectedIndexChanged(object sender, System.EventArgs e)
