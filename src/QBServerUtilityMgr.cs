@@ -78,8 +78,7 @@ namespace Intuit.SYBEVAN.DataHelper.QBServerUtilityMgr
                         return ERR_PARSING;
                     }
 
-                    int intRet = RunProgram();
-                    return intRet;
+                    return RunProgram();
                 }
             }
             catch (Exception ge)
@@ -128,7 +127,7 @@ namespace Intuit.SYBEVAN.DataHelper.QBServerUtilityMgr
                     strCurArg = CurArg.Substring(1, CurArg.LastIndexOf(ndParmSep) - 1); // starts with -
                 }
 
-                switch (String.IsInterned(strCurArg))
+                switch (strCurArg)
                 {
                     case ndScannerParm:
                         runningScanner = true;
@@ -167,11 +166,10 @@ namespace Intuit.SYBEVAN.DataHelper.QBServerUtilityMgr
                 try
                 {
                     Console.WriteLine("Starting Scan..");
-                    CFFinder CFScan = new CFFinder(scannerPath, CFFinder.qbFileTypes, recurseSubs);
-                    CFScan.FolderChange += new ScannerFolderChangeDelayedHandler(ScannerFolderChanged);
+                    CFFinder finder = new CFFinder(scannerPath, CFFinder.qbFileTypes, recurseSubs);
+                    finder.FolderChange += new ScannerFolderChangeDelayedHandler(ScannerFolderChanged);
 
-                    bool res = CFScan.StartScanning();
-                    if (!res)
+                    if (!finder.StartScanning())
                     {
                         Logger.WriteToLog("Error Starting scanning");
                     }
@@ -254,7 +252,7 @@ namespace Intuit.SYBEVAN.DataHelper.QBServerUtilityMgr
             {
                 if (attribute.GetType().Equals(typeof(AssemblyTitleAttribute)))
                 {
-                    return ((AssemblyTitleAttribute)attribute).Title.ToString();
+                    return ((AssemblyTitleAttribute)attribute).Title;
                 }
             }
 

@@ -18,7 +18,6 @@ namespace Intuit.SYBEVAN.DataHelper.QBServerUtilityMgr
       AlreadyStopped = 5,
     }
 
-    [STAThread]
     public static bool isRunning(ServiceController service)
     {
       if (service != null)
