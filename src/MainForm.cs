@@ -31,7 +31,7 @@ namespace Intuit.SYBEVAN.DataHelper.QBServerUtilityMgr
 
 		#endregion
 
-		const int WM_SPECIAL_CLOSE = 0x00000000 + 1025;
+		const int WM_SPECIAL_CLOSE = 0x00000401;
 
 		// Database Server members
 		private System.ServiceProcess.ServiceController databaseServerService;
@@ -1325,7 +1325,7 @@ namespace Intuit.SYBEVAN.DataHelper.QBServerUtilityMgr
 			if(tabControl1.SelectedTab.Equals(dbServer) && !LoadedSybaseVersion)
 			{
 				ServerInfotextBox.Text = QBServerUtilityMgr.GetSybaseVersion();
-				if(ServerInfotextBox.Text != "Unable to retrieve version")
+				if(ServerInfotextBox.Text != QBServerUtilityMgr.UnknownVersion)
 				{
 					LoadedSybaseVersion = true;
 				}
